@@ -4,6 +4,9 @@ using System.IO;
 using UnityEngine.UI;
 
 public class Script_CheckInternet : MonoBehaviour {
+    // The page the check asks for; a setting, so a run can point it elsewhere
+    public static string address = @"http://www.google.com";
+
     public static bool beginCheck()
     {
         string connection = checkInternet();
@@ -23,7 +26,7 @@ public class Script_CheckInternet : MonoBehaviour {
     private static string checkInternet()
     {
         string html = string.Empty;
-        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(@"http://www.google.com");
+        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(address);
         request.Timeout = 5000;
         request.ReadWriteTimeout = 5000;
         try

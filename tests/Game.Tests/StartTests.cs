@@ -1,0 +1,15 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests : Harness
+{
+	[Fact]
+	public void MainPathEndsOnTheMenuWithLevel2OpenAndLevel1Scored()
+	{
+		MainPath.Play(_ => { });
+
+		Assert.Equal("Scene_MainMenu", Scene);
+		Assert.Equal(1, PlayerPrefs.GetInt("Scene_Stage1_Level2Unlocked"));
+		Assert.InRange(PlayerPrefs.GetInt("Scene_Stage1_Level1TotalStars"), 1, 3);
+	}
+}
