@@ -311,9 +311,12 @@ namespace UnityEngine
 		{
 			List<Coroutine> all = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
 				.OfType<MonoBehaviour>().SelectMany(b => b.coroutines).ToList();
-			foreach (Coroutine c in all) {
-				if (c.done || c.frame == Time.frameCount) continue;
+			// A coroutine resumed earlier in this frame that waits for its end goes on at this end
+			List<object> waits = all.Select(c => c.waitingOn).ToList();
+			for (int n = 0; n < all.Count; n++) {
+				Coroutine c = all[n];
 				object w = c.waitingOn;
+				if (c.done || w != waits[n] || c.frame == Time.frameCount && !(endOfFrame && w is WaitForEndOfFrame)) continue;
 				bool ready = endOfFrame ? w is WaitForEndOfFrame
 					: w == null || w is WaitForFixedUpdate || (w is WaitForSeconds && c.resumeTime <= Time.time + 1e-5f)
 					|| (w is Coroutine child && child.done);
