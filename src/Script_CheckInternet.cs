@@ -33,8 +33,8 @@ public class Script_CheckInternet : MonoBehaviour {
         {
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                // Only 2xx codes up to 298 count as success.
-                bool isSuccess = (int)response.StatusCode < 299 && (int)response.StatusCode >= 200;
+                // Only 2xx codes count as success.
+                bool isSuccess = (int)response.StatusCode < 300 && (int)response.StatusCode >= 200;
                 if (isSuccess)
                 {
                     using (StreamReader reader = new StreamReader(response.GetResponseStream()))
