@@ -44,10 +44,11 @@ public class Script_TimerUI : MonoBehaviour
 		return time;
 	}
 
-	// Back to 0; a running timer goes on from there
+	// Back to 0 and counting again (a continue goes on playing from there)
 	public void resetTimer()
 	{
 		time = 0f;
+		isRunning = true;
 		showTime();
 	}
 
