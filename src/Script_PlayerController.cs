@@ -643,9 +643,9 @@ public class Script_PlayerController : MonoBehaviour
 	public void triggerAttacked ()
 	{
 		// If wind shape, then damage will cancel floating
-		if (currentMode == "windMode" && GameObject.Find ("Button_WindFloat").GetComponent<Script_WindFloat> ().floatButtonHeld) {
+		if (currentMode == "windMode" && windFloatButton.GetComponent<Script_WindFloat> ().floatButtonHeld) {
 			// Releasing the float first keeps the float state from surviving the hit.
-			GameObject.Find ("Button_WindFloat").GetComponent<Script_WindFloat> ().floatButtonReleased ();
+			windFloatButton.GetComponent<Script_WindFloat> ().floatButtonReleased ();
 		}
 
 		stopPlayerMovement ();
