@@ -165,6 +165,8 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value)
 		{
+			// Only a change of the value leads anywhere
+			if (GetBool(name) == value) return;
 			bools[name] = value;
 			Go(transitions.FirstOrDefault(t => t.parameter == name && (t.value == value || t.value == null && value)));
 		}
