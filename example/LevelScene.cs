@@ -348,7 +348,7 @@ public static class LevelScene
 		animator.AddState("attack", 1f);
 		animator.AddState("burned", burnedLength);
 		animator.AddTransition("Walking", "walk");
-		animator.AddTransition("Walking", false, "idle");
+		animator.AddTransition("walk", "Walking", false, "idle");
 		animator.AddTransition("Attack", "attack");
 		animator.AddTransition("Attack", false, "idle");
 		animator.AddTransition("Burned", "burned");
@@ -369,6 +369,8 @@ public static class LevelScene
 		GameObject kong = Obj("KongJunior", layout, doorX + 12f, 0.5f);
 		kong.tag = "PlantMonster";
 		kong.AddComponent<AudioSource>();
+		// Moved by his script; the body lets his collider meet the edge triggers
+		kong.AddComponent<Rigidbody2D>().isKinematic = true;
 		Solid(kong, 1.2f, 2f);
 		MonsterAnimator(kong, 1f);
 		GameObject damager = Obj("Damager", kong, -1f, 0f);
@@ -385,6 +387,8 @@ public static class LevelScene
 	static void MudMonster(GameObject layout)
 	{
 		GameObject home = Obj("MonsterStartingPoint", layout, doorX + 12f, 0.5f);
+		// Walking back, the monster stops when it meets this trigger
+		Solid(home, 0.5f, 2f).isTrigger = true;
 		GameObject mud = Obj("MudMonster", layout, doorX + 12f, 0.5f);
 		mud.tag = "FireMonster";
 		mud.AddComponent<AudioSource>();

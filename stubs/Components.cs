@@ -137,7 +137,7 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		class State { public string name; public float length; public bool loop; }
-		class Transition { public string parameter; public bool? value; public string to; }
+		class Transition { public string parameter; public bool? value; public string to; public string from; }
 
 		[NonSerialized] List<State> states = new List<State>();
 		[NonSerialized] List<Transition> transitions = new List<Transition>();
@@ -156,24 +156,27 @@ namespace UnityEngine
 		public void AddTransition(string parameter, string toState) { transitions.Add(new Transition { parameter = parameter, to = toState }); }
 		// A bool set to this value leads to the state.
 		public void AddTransition(string parameter, bool value, string toState) { transitions.Add(new Transition { parameter = parameter, value = value, to = toState }); }
+		// A bool set to this value leads there from that one state only (walk to idle).
+		public void AddTransition(string fromState, string parameter, bool value, string toState) { transitions.Add(new Transition { parameter = parameter, value = value, to = toState, from = fromState }); }
 
 		public void SetTrigger(string name)
 		{
 			triggers.Add(name);
-			if (Go(transitions.FirstOrDefault(t => t.parameter == name && t.value == null))) triggers.Remove(name);
+			// A trigger plays its state again even when in it (the engine's transition to self)
+			if (Go(transitions.FirstOrDefault(t => t.parameter == name && t.value == null), true)) triggers.Remove(name);
 		}
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value)
 		{
 			bools[name] = value;
-			Go(transitions.FirstOrDefault(t => t.parameter == name && (t.value == value || t.value == null && value)));
+			Go(transitions.FirstOrDefault(t => t.parameter == name && (t.value == value || t.value == null && value) && (t.from == null || t.from == current?.name)), false);
 		}
 		public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
 
-		bool Go(Transition t)
+		bool Go(Transition t, bool again)
 		{
 			if (t == null) return false;
-			if (current != null && current.name == t.to) return true;
+			if (current != null && current.name == t.to && !again) return true;
 			Play(t.to);
 			return true;
 		}

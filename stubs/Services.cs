@@ -68,7 +68,8 @@ namespace UnityEngine
 
 		public static void RegisterPrefab(string path, GameObject prefab) { prefabs[path] = Engine.MakePrefab(prefab); }
 
-		public static Object Load(string path) => Load(path, typeof(GameObject));
+		// Untyped: the asset at the path whatever its type, a prefab or a sound under Audio/
+		public static Object Load(string path) => Load(path, prefabs.ContainsKey(path) || !path.StartsWith("Audio/") ? typeof(GameObject) : typeof(AudioClip));
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
 		static Object Load(string path, Type type)
