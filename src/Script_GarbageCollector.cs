@@ -7,7 +7,7 @@ public class Script_GarbageCollector : MonoBehaviour {
         // Only objects tagged Rubbish are handled.
         if (hit.tag == "Rubbish")
         {
-            Destroy(hit);
+            Destroy(hit.gameObject);
         }
     }
 }

@@ -312,7 +312,8 @@ namespace UnityEngine
 			List<Coroutine> all = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
 				.OfType<MonoBehaviour>().SelectMany(b => b.coroutines).ToList();
 			foreach (Coroutine c in all) {
-				if (c.done || c.frame == Time.frameCount) continue;
+				// A wait for the end of the frame ends in the frame it was yielded in
+				if (c.done || c.frame == Time.frameCount && !endOfFrame) continue;
 				object w = c.waitingOn;
 				bool ready = endOfFrame ? w is WaitForEndOfFrame
 					: w == null || w is WaitForFixedUpdate || (w is WaitForSeconds && c.resumeTime <= Time.time + 1e-5f)

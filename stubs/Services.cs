@@ -68,7 +68,8 @@ namespace UnityEngine
 
 		public static void RegisterPrefab(string path, GameObject prefab) { prefabs[path] = Engine.MakePrefab(prefab); }
 
-		public static Object Load(string path) => Load(path, typeof(GameObject));
+		// Without a type: the sound for a path under Audio/, else a prefab
+		public static Object Load(string path) => Load(path, path.StartsWith("Audio/") ? typeof(AudioClip) : typeof(GameObject));
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
 		static Object Load(string path, Type type)
