@@ -130,6 +130,11 @@ public static class LevelScene
 			CikguNoodle(layout);
 		else if (boss && stage == 3)
 			Tiger(layout);
+		// Hostages that the player frees by standing on them
+		if (scene == "Scene_Stage1_Level2")
+			Hostage("Bepop", layout, 12f);
+		else if (scene == "Scene_Stage2_Level2")
+			Hostage("Mickey", layout, 12f);
 	}
 
 	static Script_PlayerController Player(GameObject layout, GameObject startingPoint)
