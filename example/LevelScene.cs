@@ -107,6 +107,7 @@ public static class LevelScene
 
 		Panels(canvas);
 		Conversation(scene, stage, level, canvas, player);
+		Tutorials(scene, layout);
 
 		// The level manager and the canvas script find the objects above by name (Awake, Start)
 		GameObject container = new GameObject("ScriptContainer");
@@ -282,7 +283,7 @@ public static class LevelScene
 		GameObject go = Obj("Conversation", canvas, 0f, 0f);
 		Script_Conversation conversation = go.AddComponent<Script_Conversation>();
 		// The story opens these levels; the other levels' conversations come from triggers and Go
-		conversation.startWithConversation = scene == "Scene_Stage1_Level1" || level == 0 && stage <= 3;
+		conversation.startWithConversation = scene == "Scene_Stage1_Level1" || scene == "Scene_Stage3_Level1" || level == 0 && stage <= 3;
 		conversation.player = player.gameObject;
 		conversation.playerController = player;
 
@@ -334,6 +335,37 @@ public static class LevelScene
 		Picture("FingerPowerUp", go, 420f, -220f);
 		Picture("FingerAttack", go, 560f, -80f);
 		Picture("FingerAim", go, 420f, -220f);
+	}
+
+	// The tutorial triggers on the way to the door, in the order the level's conversations come:
+	// each starts the next one once; a stone (its name holds "Stone") also plays its sound
+	static void Tutorials(string scene, GameObject layout)
+	{
+		string[] triggers;
+		switch (scene) {
+		case "Scene_Stage1_Level1": triggers = new[] { "Tutorial_Fragment", "FireStone", "Tutorial_Monster", "Tutorial_Gate" }; break;
+		case "Scene_Stage1_Level2": triggers = new[] { "Tutorial_Bepop", "Tutorial_MonkeyStatue" }; break;
+		case "Scene_Stage1_Level3": triggers = new[] { "Tutorial_FirePlatform" }; break;
+		case "Scene_Stage1_Level4": triggers = new[] { "Tutorial_KongJunior", "Tutorial_JumpDown", "Tutorial_Statues" }; break;
+		case "Scene_Stage2_Level1": triggers = new[] { "WaterStone", "Tutorial_Shrinkgrow" }; break;
+		case "Scene_Stage2_Level3": triggers = new[] { "Tutorial_Waterwheel" }; break;
+		case "Scene_Stage2_Level4": triggers = new[] { "Tutorial_Hostages" }; break;
+		case "Scene_Stage3_Level1": triggers = new[] { "WindStone" }; break;
+		case "Scene_Stage3_Level3": triggers = new[] { "Tutorial_MudMonster" }; break;
+		default: return;
+		}
+		for (int i = 0; i < triggers.Length; i++) {
+			GameObject go = Obj(triggers[i], layout, 6f * (i + 1), 0.5f);
+			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+			box.isTrigger = true;
+			box.size = new Vector2(1f, 4f);
+			if (triggers[i].Contains("Stone")) {
+				go.AddComponent<AudioSource>();
+				go.AddComponent<SpriteRenderer>();
+				go.AddComponent<Script_ElementStone>();
+			}
+			go.AddComponent<Script_TriggerTutorial>();
+		}
 	}
 
 	// Monsters and bosses

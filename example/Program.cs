@@ -84,13 +84,30 @@ public static class MainPath
 		Common.Click(conversation.skipButton);
 		Until("the tutorial to close", () => !conversation.conversationOn, 5f);
 
-		// Walk right to the door
+		// Walk right to the door; each tutorial on the way stops the walk and is read, and the fire
+		// stone's asks for the fire form, whose own tutorial follows
 		GameObject player = GameObject.Find("Player");
 		GameObject winUI = GameObject.Find("Canvas").transform.Find("WinUI").gameObject;
 		EventTrigger right = GameObject.Find("Button_Right").GetComponent<EventTrigger>();
 		print("  hold right from x " + player.transform.position.x.ToString("F1", CultureInfo.InvariantCulture) + ", timer " + Text("Text_Timer"));
 		right.OnPointerDown(new BaseEventData(EventSystem.current));
-		Until("the door", () => winUI.activeSelf, 30f);
+		while (true) {
+			Until("the door", () => winUI.activeSelf || conversation.conversationOn, 30f);
+			if (winUI.activeSelf)
+				break;
+			right.OnPointerUp(new BaseEventData(EventSystem.current));
+			print("  a tutorial at x " + player.transform.position.x.ToString("F1", CultureInfo.InvariantCulture));
+			ReadConversation(conversation);
+			if (conversation.stopAllMovements) {
+				Button fire = GameObject.Find("Button_FireMode").GetComponent<Button>();
+				Until("the fire button", () => fire.interactable, 5f);
+				print("  fire form");
+				Common.Click(fire.gameObject);
+				Until("the fire tutorial", () => conversation.conversationOn, 5f);
+				ReadConversation(conversation);
+			}
+			right.OnPointerDown(new BaseEventData(EventSystem.current));
+		}
 		right.OnPointerUp(new BaseEventData(EventSystem.current));
 		print("  reached the door at x " + player.transform.position.x.ToString("F1", CultureInfo.InvariantCulture) + ", timer " + Text("Text_Timer"));
 
