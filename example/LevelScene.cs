@@ -11,6 +11,8 @@ using Spine.Unity;
 public static class LevelScene
 {
 	public const float doorX = 30f;
+	// Whether the levels hold their tutorial triggers; a test of something else may walk without them
+	public static bool tutorials = true;
 
 	public static void Build(int stage, int level)
 	{
@@ -107,7 +109,8 @@ public static class LevelScene
 
 		Panels(canvas);
 		Conversation(scene, stage, level, canvas, player);
-		Tutorials(scene, layout);
+		if (tutorials)
+			Tutorials(scene, layout);
 
 		// The level manager and the canvas script find the objects above by name (Awake, Start)
 		GameObject container = new GameObject("ScriptContainer");

@@ -12,6 +12,9 @@ using Xunit;
 // balls from the projectile prefabs aimed at a target.
 public class BossTests : Harness
 {
+	// The walks here are not about tutorials
+	public BossTests() { LevelScene.tutorials = false; }
+
 	static Script_Conversation Talk => GameObject.Find("Conversation").GetComponent<Script_Conversation>();
 	static Script_LevelManager Level => GameObject.Find("ScriptContainer").GetComponent<Script_LevelManager>();
 	static int Fragments => GameObject.FindGameObjectsWithTag("Fragment").Length;

@@ -15,6 +15,7 @@ public abstract class Harness
 		Engine.Reset();
 		UnityPurchasing.testStorePays = false;
 		Script_CheckInternet.address = "http://127.0.0.1:9/";
+		LevelScene.tutorials = true;
 		Scenes.RegisterAll();
 	}
 

@@ -13,6 +13,9 @@ using Xunit;
 
 public class LevelEndTests : Harness
 {
+	// The walks here are not about tutorials
+	public LevelEndTests() { LevelScene.tutorials = false; }
+
 	const string markedPage = "<!doctype html><html itemscope=\"\" itemtype=\"http://schema.org/WebPage\" lang=\"en\">";
 
 	static Script_LevelManager Level => GameObject.Find("ScriptContainer").GetComponent<Script_LevelManager>();

@@ -8,6 +8,9 @@ using Xunit;
 // Level objects built in a level past Go as levels place them; the player and projectiles touch them
 public class LevelObjectTests : Harness
 {
+	// The walks here are not about tutorials
+	public LevelObjectTests() { LevelScene.tutorials = false; }
+
 	const string BigFire = "FireProjectileBig", BigWater = "WaterProjectileBig";
 	GameObject layout;
 	Script_PlayerController p;

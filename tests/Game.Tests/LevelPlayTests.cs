@@ -10,6 +10,9 @@ using Xunit;
 // Checkpoints, damagers and fragments are built in the level here and touched through the physics.
 public class LevelPlayTests : Harness
 {
+	// The walks here are not about tutorials
+	public LevelPlayTests() { LevelScene.tutorials = false; }
+
 	const string Level2 = "Scene_Stage1_Level2";
 	static GameObject Find(string name) => GameObject.Find(name);
 	static Script_LevelManager Level => Find("ScriptContainer").GetComponent<Script_LevelManager>();
