@@ -22,12 +22,6 @@ namespace UnityEngine
 			float h = orthographicSize, w = h * aspect;
 			return new Vector3(c.x + (p.x / Screen.width * 2 - 1) * w, c.y + (p.y / Screen.height * 2 - 1) * h, p.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			Vector3 c = transform.position;
-			float h = orthographicSize, w = h * aspect;
-			return new Vector3(((p.x - c.x) / w + 1) / 2 * Screen.width, ((p.y - c.y) / h + 1) / 2 * Screen.height, p.z);
-		}
 	}
 
 	public class Renderer : Component
@@ -49,15 +43,12 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
-		public int sortingOrder;
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
 		public bool mute;
 		public bool playOnAwake;
@@ -93,7 +84,6 @@ namespace UnityEngine
 		[NonSerialized] bool awoke;
 
 		public bool isPlaying => time >= 0f;
-		public bool isStopped => time < 0f;
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
@@ -113,7 +103,6 @@ namespace UnityEngine
 			if (withChildren) foreach (ParticleSystem p in Children()) p.Simulate(t, false, restart);
 		}
 		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Clear() { }
 		IEnumerable<ParticleSystem> Children() => gameObject.GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
 
 		internal override void Tick(float dt, float unscaled)
@@ -165,7 +154,6 @@ namespace UnityEngine
 			// A trigger plays its state again even when in it (the engine's transition to self)
 			if (Go(transitions.FirstOrDefault(t => t.parameter == name && t.value == null), true)) triggers.Remove(name);
 		}
-		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value)
 		{
 			// Only a change of the value leads anywhere

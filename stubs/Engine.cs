@@ -19,8 +19,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time - Engine.levelLoadTime;
 	}
 
 	public static class Engine
@@ -47,7 +45,6 @@ namespace UnityEngine
 		static bool building, inFrame;
 		static object pendingScene;
 		static float fixedAccumulator;
-		internal static float levelLoadTime;
 		internal static Scene activeScene = new Scene { name = "", buildIndex = -1 };
 
 		public static void Reset()
@@ -61,7 +58,7 @@ namespace UnityEngine
 			pendingScene = null; building = false; inFrame = false; fixedAccumulator = 0f;
 			activeScene = new Scene { name = "", buildIndex = -1 };
 			Time.time = 0; Time.deltaTime = 0; Time.unscaledTime = 0; Time.unscaledDeltaTime = 0;
-			Time.timeScale = 1f; Time.frameCount = 0; levelLoadTime = 0;
+			Time.timeScale = 1f; Time.frameCount = 0;
 			PlayerPrefs.DeleteAll();
 			Resources.Clear();
 			UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
@@ -69,7 +66,6 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action build) { scenes.Add(new SceneEntry { name = name, build = build }); }
-		public static int sceneCountInBuildSettings => scenes.Count;
 
 		public static void PressKey(KeyCode k) { if (keys.Add(k)) keysDown.Add(k); }
 		public static void ReleaseKey(KeyCode k) { if (keys.Remove(k)) keysUp.Add(k); }
@@ -200,7 +196,6 @@ namespace UnityEngine
 				DestroyNow(g);
 			toDestroy.Clear();
 			activeScene = new Scene { name = scenes[index].name, buildIndex = index };
-			levelLoadTime = Time.time;
 			int first = objects.Count;
 			building = true;
 			try {
@@ -318,7 +313,7 @@ namespace UnityEngine
 				object w = c.waitingOn;
 				if (c.done || w != waits[n] || c.frame == Time.frameCount && !(endOfFrame && w is WaitForEndOfFrame)) continue;
 				bool ready = endOfFrame ? w is WaitForEndOfFrame
-					: w == null || w is WaitForFixedUpdate || (w is WaitForSeconds && c.resumeTime <= Time.time + 1e-5f)
+					: w == null || (w is WaitForSeconds && c.resumeTime <= Time.time + 1e-5f)
 					|| (w is Coroutine child && child.done);
 				if (ready) Resume(c);
 			}
@@ -362,12 +357,9 @@ namespace UnityEngine.SceneManagement
 		public int buildIndex { get; internal set; }
 	}
 
-	public enum LoadSceneMode { Single, Additive }
-
 	public static class SceneManager
 	{
 		public static Scene GetActiveScene() => Engine.activeScene;
-		public static int sceneCountInBuildSettings => Engine.sceneCountInBuildSettings;
 		public static void LoadScene(string name) { Engine.LoadScene(name); }
 		public static void LoadScene(int index) { Engine.LoadScene(index); }
 	}

@@ -16,7 +16,6 @@ namespace UnityEngine
 	}
 
 	public class WaitForEndOfFrame : YieldInstruction { }
-	public class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -78,8 +77,5 @@ namespace UnityEngine
 		public void CancelInvoke() { invokes.Clear(); }
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
 		public bool IsInvoking(string methodName) => invokes.Any(i => i.method == methodName);
-		public bool IsInvoking() => invokes.Count > 0;
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

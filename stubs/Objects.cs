@@ -17,12 +17,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-
 	public class Object
 	{
 		[NonSerialized] internal bool destroyed;
@@ -45,7 +39,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { Engine.DestroyLater(o, 0f); }
 		public static void Destroy(Object o, float t) { Engine.DestroyLater(o, t); }
-		public static void DestroyImmediate(Object o) { Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
@@ -104,8 +97,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool CompareTag(string t) => tag == t;
-
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type type)
 		{
@@ -127,7 +118,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -149,7 +139,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-		public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
 		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
@@ -170,9 +159,6 @@ namespace UnityEngine
 
 		public static GameObject Find(string name) =>
 			Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-		public static GameObject FindWithTag(string tag) =>
-			Engine.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) =>
 			Engine.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 	}
@@ -183,7 +169,6 @@ namespace UnityEngine
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-		public bool CompareTag(string t) => gameObject.tag == t;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
@@ -191,7 +176,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public void SendMessage(string method) { gameObject.SendMessage(method); }
 		public void SendMessage(string method, object value) { gameObject.SendMessage(method, value); }
 		public void SendMessage(string method, SendMessageOptions options) { gameObject.SendMessage(method, options); }
@@ -336,21 +320,10 @@ namespace UnityEngine
 		static float Normalize(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
 
 		public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
-		public Quaternion localRotation { get => Quaternion.Euler(localEulerAngles); set => localEulerAngles = value.eulerAngles; }
 		public Vector3 right => Rotate(Vector3.right, eulerAngles.z);
-		public Vector3 up => Rotate(Vector3.up, eulerAngles.z);
-
-		public void Translate(Vector3 v) { position = position + v; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(float x, float y, float z) { localEulerAngles = localEulerAngles + new Vector3(x, y, z); }
-		public void Rotate(Vector3 e) { Rotate(e.x, e.y, e.z); }
 	}
 
-	public class RectTransform : Transform
-	{
-		public Vector2 sizeDelta;
-		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-	}
+	public class RectTransform : Transform { }
 
 	// Finds messages by name on a behaviour type, private ones and base types' too.
 	internal static class Messages

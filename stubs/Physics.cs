@@ -65,7 +65,7 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D
 	{
-		public Vector2 size = Vector2.one;
+		public Vector2 size = new Vector2(1, 1);
 		internal override Vector2 LocalSize => size;
 	}
 
@@ -74,8 +74,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		internal override Vector2 LocalSize => new Vector2(radius * 2, radius * 2);
 	}
-
-	public class PolygonCollider2D : BoxCollider2D { }
 
 	public class EdgeCollider2D : Collider2D
 	{

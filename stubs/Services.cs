@@ -38,7 +38,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float d = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : d;
 		public static string GetString(string key, string d = "") => values.TryGetValue(key, out object v) && v is string s ? s : d;
 		public static bool HasKey(string key) => values.ContainsKey(key);
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 		public static void Save() { }
 	}

@@ -28,12 +28,10 @@ namespace Spine
 		public SkeletonData data;
 		public Skeleton(SkeletonData data) { this.data = data; }
 		public float A { get => a; set => a = value; }
-		public SkeletonData Data => data;
 		public void SetColor(Color c) { r = c.r; g = c.g; b = c.b; a = c.a; }
 		public Color GetColor() => new Color(r, g, b, a);
 		public void SetToSetupPose() { }
 		public void SetBonesToSetupPose() { }
-		public void SetSlotsToSetupPose() { }
 	}
 
 	public class TrackEntry
@@ -48,7 +46,6 @@ namespace Spine
 	{
 		public delegate void StartEndDelegate(AnimationState state, int trackIndex);
 		public event StartEndDelegate Start;
-		public event StartEndDelegate End;
 
 		readonly SkeletonData data;
 		readonly Dictionary<int, TrackEntry> current = new Dictionary<int, TrackEntry>();
@@ -77,7 +74,6 @@ namespace Spine
 
 		void Begin(int track, TrackEntry e)
 		{
-			if (current.ContainsKey(track)) End?.Invoke(this, track);
 			current[track] = e;
 			Start?.Invoke(this, track);
 		}
