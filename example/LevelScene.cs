@@ -11,6 +11,8 @@ using Spine.Unity;
 public static class LevelScene
 {
 	public const float doorX = 30f;
+	// Kong Junior and the mud monster stand between their tutorial trigger (x 6) and the door
+	public const float kongX = 25f, mudX = 20f;
 	// Whether the levels hold their tutorial triggers; a test of something else may walk without them
 	public static bool tutorials = true;
 
@@ -35,6 +37,12 @@ public static class LevelScene
 			BoxCollider2D doorCollider = door.AddComponent<BoxCollider2D>();
 			doorCollider.isTrigger = true;
 			doorCollider.size = new Vector2(1f, 2f);
+			// The level's three dimension fragments on the way, low enough for the player's feet
+			for (int i = 0; i < 3; i++) {
+				GameObject fragment = Fragment();
+				fragment.transform.SetParent(layout.transform, false);
+				fragment.transform.localPosition = new Vector3(9f + 6f * i, -0.2f, 0f);
+			}
 		}
 
 		Script_PlayerController player = Player(layout, startingPoint);
@@ -116,8 +124,8 @@ public static class LevelScene
 		GameObject container = new GameObject("ScriptContainer");
 		Script_LevelManager levelManager = container.AddComponent<Script_LevelManager>();
 		levelManager.currentLevelTimeTarget = boss ? 180f : 120f;
-		// The built level holds no monsters but its boss
-		levelManager.currentLevelMonsterTarget = boss && stage <= 3 ? 1 : 0;
+		// The built level holds no monsters but its boss, Kong Junior or the mud monster
+		levelManager.currentLevelMonsterTarget = boss && stage <= 3 || scene == "Scene_Stage1_Level4" || scene == "Scene_Stage3_Level3" ? 1 : 0;
 		levelManager.mute = Resources.Load<Sprite>("Art/UI/Button_Mute");
 		levelManager.unMute = Resources.Load<Sprite>("Art/UI/Button_UnMute");
 		for (int i = 1; i <= 3; i++)
@@ -136,8 +144,8 @@ public static class LevelScene
 			Tiger(layout);
 		// Hostages that the player frees by standing on them
 		if (scene == "Scene_Stage1_Level2")
-			Hostage("Bepop", layout, 12f);
-		else if (scene == "Scene_Stage2_Level2")
+			Hostage("Bepop", layout, 10f);
+		else if (scene == "Scene_Stage2_Level4")
 			Hostage("Mickey", layout, 12f);
 	}
 
@@ -405,8 +413,8 @@ public static class LevelScene
 
 	static void KongJunior(GameObject layout)
 	{
-		// Beyond the door: the level's first conversation (a trigger) lets him loose
-		GameObject kong = Obj("KongJunior", layout, doorX + 12f, 0.5f);
+		// Before the door: the level's first conversation (a trigger) lets him loose
+		GameObject kong = Obj("KongJunior", layout, kongX, 0.5f);
 		kong.tag = "PlantMonster";
 		kong.AddComponent<AudioSource>();
 		// Moved by his script; the body lets his collider meet the edge triggers
@@ -418,18 +426,18 @@ public static class LevelScene
 		BoxCollider2D damagerCollider = Solid(damager, 1f, 1f);
 		damagerCollider.isTrigger = true;
 		damagerCollider.enabled = false;
-		Obj("LeftEdge", layout, doorX + 6f, 0.5f).AddComponent<BoxCollider2D>().isTrigger = true;
-		Obj("RightEdge", layout, doorX + 18f, 0.5f).AddComponent<BoxCollider2D>().isTrigger = true;
+		Obj("LeftEdge", layout, kongX - 3f, 0.5f).AddComponent<BoxCollider2D>().isTrigger = true;
+		Obj("RightEdge", layout, kongX + 3f, 0.5f).AddComponent<BoxCollider2D>().isTrigger = true;
 		Script_KongJunior script = kong.AddComponent<Script_KongJunior>();
 		Common.SetField(script, "damagerBoxCollider", damagerCollider);
 	}
 
 	static void MudMonster(GameObject layout)
 	{
-		GameObject home = Obj("MonsterStartingPoint", layout, doorX + 12f, 0.5f);
+		GameObject home = Obj("MonsterStartingPoint", layout, mudX, 0.5f);
 		// Walking back, the monster stops when it meets this trigger
 		Solid(home, 0.5f, 2f).isTrigger = true;
-		GameObject mud = Obj("MudMonster", layout, doorX + 12f, 0.5f);
+		GameObject mud = Obj("MudMonster", layout, mudX, 0.5f);
 		mud.tag = "FireMonster";
 		mud.AddComponent<AudioSource>();
 		mud.AddComponent<Rigidbody2D>().gravityScale = 3f;

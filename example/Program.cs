@@ -27,12 +27,13 @@ public static class Program
 public static class MainPath
 {
 	static Action<string> print;
-	static string scene;
+	static string scene, fragments;
 
 	public static void Play(Action<string> output)
 	{
 		print = output;
 		scene = "";
+		fragments = "(none)";
 		shown.Clear();
 		Action<string, object> prefsChanged = (key, value) => print("  PlayerPrefs " + key + " = " + Show(value));
 		PlayerPrefs.changed += prefsChanged;
@@ -213,6 +214,11 @@ public static class MainPath
 			scene = name;
 			print(name + " (at " + Seconds(Time.unscaledTime) + ")");
 		}
+		// Each fragment as the level's fragments UI counts it
+		string count = Text("Text_Fragments");
+		if (count != fragments && count != "(none)" && fragments != "(none)")
+			print("  fragments " + count);
+		fragments = count;
 	}
 
 	static GameObject FindIn(GameObject root, string name)

@@ -102,7 +102,6 @@ namespace UnityEngine
 			time += t;
 			if (withChildren) foreach (ParticleSystem p in Children()) p.Simulate(t, false, restart);
 		}
-		public void Simulate(float t) { Simulate(t, true, true); }
 		IEnumerable<ParticleSystem> Children() => gameObject.GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this);
 
 		internal override void Tick(float dt, float unscaled)

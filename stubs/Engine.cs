@@ -69,7 +69,6 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode k) { if (keys.Add(k)) keysDown.Add(k); }
 		public static void ReleaseKey(KeyCode k) { if (keys.Remove(k)) keysUp.Add(k); }
-		internal static bool Key(KeyCode k) => keys.Contains(k);
 		internal static bool KeyDown(KeyCode k) => keysDown.Contains(k);
 		internal static bool KeyUp(KeyCode k) => keysUp.Contains(k);
 

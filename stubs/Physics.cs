@@ -23,7 +23,6 @@ namespace UnityEngine
 			names.Add(name);
 			return names.Count - 1;
 		}
-		public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
 		public static int GetMask(params string[] layers) => layers.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
 	}
 
@@ -37,7 +36,6 @@ namespace UnityEngine
 		public bool simulated = true;
 		[NonSerialized] internal Vector2 force;
 
-		public void AddForce(Vector2 f) { AddForce(f, ForceMode2D.Force); }
 		public void AddForce(Vector2 f, ForceMode2D mode)
 		{
 			if (mode == ForceMode2D.Impulse) velocity += f / mass;

@@ -15,11 +15,10 @@ namespace UnityEngine
 		public static void LogError(object message) { Engine.log?.Invoke("error: " + message); }
 	}
 
-	public enum KeyCode { None, Space, LeftArrow, RightArrow, UpArrow, DownArrow, Escape, Return, A, D, W, S }
+	public enum KeyCode { None, Space, LeftArrow, RightArrow }
 
 	public static class Input
 	{
-		public static bool GetKey(KeyCode k) => Engine.Key(k);
 		public static bool GetKeyDown(KeyCode k) => Engine.KeyDown(k);
 		public static bool GetKeyUp(KeyCode k) => Engine.KeyUp(k);
 	}
@@ -37,9 +36,7 @@ namespace UnityEngine
 		public static int GetInt(string key, int d = 0) => values.TryGetValue(key, out object v) && v is int i ? i : d;
 		public static float GetFloat(string key, float d = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : d;
 		public static string GetString(string key, string d = "") => values.TryGetValue(key, out object v) && v is string s ? s : d;
-		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public class TextAsset : Object

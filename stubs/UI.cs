@@ -40,8 +40,7 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		public EventSystem eventSystem;
-		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, BeginDrag, EndDrag }

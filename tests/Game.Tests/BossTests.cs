@@ -313,11 +313,19 @@ public class BossTests : Harness
 	}
 
 	[Fact]
-	public void StandingOnMickeyFiveSecondsFreesHimAndSharkheadForFiveGoldsThenHeFades()
+	public void WalkingPastHisCallForHelpAndStandingOnMickeyFiveSecondsFreesHimAndSharkheadForFiveGoldsThenHeFades()
 	{
-		Play("Scene_Stage2_Level2");
+		LevelScene.tutorials = true;
+		Play("Scene_Stage2_Level4");
 		GameObject mickey = GameObject.Find("Mickey");
 		GameObject circle = mickey.GetComponent<Script_Hostage>().loadingCircle;
+		EventTrigger right = GameObject.Find("Button_Right").GetComponent<EventTrigger>();
+		right.OnPointerDown(new BaseEventData(EventSystem.current));
+		Assert.True(Engine.RunUntil(() => Talk.conversationOn, 5f));
+		right.OnPointerUp(new BaseEventData(EventSystem.current));
+		Assert.True(Engine.RunUntil(() => Talk.chatBoxChat.text.StartsWith("Help!"), 2f));
+		Read();
+		Assert.False(circle.activeSelf);
 		WalkTo(12f);
 		Assert.True(circle.activeSelf);
 		float start = Time.time;
@@ -345,13 +353,13 @@ public class BossTests : Harness
 		Play("Scene_Stage1_Level2");
 		Script_Hostage bepop = GameObject.Find("Bepop").GetComponent<Script_Hostage>();
 		Image circle = bepop.loadingCircle.GetComponent<Image>();
-		WalkTo(12f);
+		WalkTo(10f);
 		Engine.Run(3f);
-		WalkTo(14f);
+		WalkTo(12f);
 		Assert.False(circle.gameObject.activeSelf);
 		Assert.Equal(1f, circle.fillAmount);
 
-		WalkTo(12.2f);
+		WalkTo(10.2f);
 		Engine.Run(4f);
 		Assert.False(bepop.isRescued);
 		Engine.Run(1.1f);

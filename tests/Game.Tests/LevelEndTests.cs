@@ -59,6 +59,13 @@ public class LevelEndTests : Harness
 		Engine.Run(2f);
 	}
 
+	// The walk to the door takes the level's fragments; a run that misses them has them gone first
+	static void MissFragments()
+	{
+		foreach (GameObject fragment in GameObject.FindGameObjectsWithTag("Fragment"))
+			UnityEngine.Object.Destroy(fragment);
+	}
+
 	static void Lose()
 	{
 		for (int i = 0; i < 3; i++)
@@ -113,6 +120,7 @@ public class LevelEndTests : Harness
 	public void WinningAtTheDoorScoresTheRunAndLightsADiamondPerStar()
 	{
 		StartLevel("Scene_Stage1_Level2");
+		MissFragments();
 		WalkToDoor();
 
 		Assert.Equal("Win", Music.played[Music.played.Count - 1]);
@@ -143,9 +151,7 @@ public class LevelEndTests : Harness
 		PlayerPrefs.SetInt("AccumulatedStars", 5);
 		PlayerPrefs.SetFloat("Scene_Stage1_Level2BestTime", 100f);
 		StartLevel("Scene_Stage1_Level2");
-		// Three fragments arrive at the fragments UI
-		for (int i = 0; i < 3; i++)
-			Level.updateFragmentUI();
+		// The walk collects the level's three fragments
 		WalkToDoor();
 
 		Assert.Equal("3 / 3", Text("Text_FinalFragments"));
@@ -168,6 +174,7 @@ public class LevelEndTests : Harness
 		// Slower than the 120 s target, and one kill more than the level's 0
 		Engine.Run(125f);
 		Level.monstersKilled = 1;
+		MissFragments();
 		WalkToDoor();
 
 		Assert.Matches("^02:[01][0-9]$", Text("Text_EndTime"));

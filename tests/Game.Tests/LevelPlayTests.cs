@@ -433,14 +433,14 @@ public class LevelPlayTests : Harness
 	public void AFragmentFliesToTheTopRightCountsInTheUIGoesAndCountsOnTheWinScreen()
 	{
 		Play(Level2);
-		GameObject fragment = Thing("DimensionFragment", "Fragment", 3f, 0.8f, true);
-		fragment.AddComponent<AudioSource>();
-		SpriteRenderer sprite = Common.Child(fragment, "FragmentAnimation").AddComponent<SpriteRenderer>();
-		GameObject glow = Common.Child(sprite.gameObject, "GlowEffect");
-		Script_DimensionFragment script = fragment.AddComponent<Script_DimensionFragment>();
+		// The first of the level's three on the way to the door
+		GameObject fragment = GameObject.FindGameObjectsWithTag("Fragment").OrderBy(f => f.transform.position.x).First();
+		SpriteRenderer sprite = fragment.GetComponentInChildren<SpriteRenderer>();
+		GameObject glow = sprite.transform.Find("GlowEffect").gameObject;
+		Script_DimensionFragment script = fragment.GetComponent<Script_DimensionFragment>();
 
 		Down("Button_Right");
-		Until(() => script.collected, 2f);
+		Until(() => script.collected, 3f);
 		Up("Button_Right");
 		Assert.Equal(1, Played(fragment, "FragmentCollected"));
 		Engine.Step();
@@ -455,6 +455,6 @@ public class LevelPlayTests : Harness
 
 		Down("Button_Right");
 		Until(() => Panel("WinUI").activeSelf, 10f);
-		Assert.Equal("1 / 3", Label("Text_FinalFragments"));
+		Assert.Equal("3 / 3", Label("Text_FinalFragments"));
 	}
 }

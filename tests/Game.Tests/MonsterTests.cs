@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Spine.Unity;
 using Xunit;
 
@@ -320,12 +322,54 @@ public class MonsterTests : Harness
 	{
 		Play("Scene_Stage1_Level4");
 		GameObject m = GameObject.Find("KongJunior");
-		PlayerTo(38f);
+		PlayerTo(LevelScene.kongX - 4f);
 		Engine.Run(1f);
-		Assert.Equal(42f, m.transform.position.x);
+		Assert.Equal(LevelScene.kongX, m.transform.position.x);
 		Assert.False(Shoot(m, "FireProjectileBig"));
 		Converse();
-		Strikes(m, 36f, 0.5f, 0.6f);
+		Strikes(m, LevelScene.kongX - 3f, 0.5f, 0.6f);
+	}
+
+	// Walks right from the start in the form; skips each tutorial on the way, stops to shoot the
+	// monster when it comes within 7 units, and goes on to the door
+	void WalkToTheDoorPast(string form, GameObject m)
+	{
+		Script_Conversation c = GameObject.Find("Conversation").GetComponent<Script_Conversation>();
+		Button formButton = GameObject.Find(form).GetComponent<Button>();
+		Assert.True(Engine.RunUntil(() => formButton.interactable, 5f));
+		Common.Click(formButton.gameObject);
+		Engine.Run(1f);
+		EventTrigger right = GameObject.Find("Button_Right").GetComponent<EventTrigger>();
+		GameObject win = GameObject.Find("Canvas").transform.Find("WinUI").gameObject;
+		Func<bool> near = () => level.monstersKilled == 0 && m.transform.position.x - player.transform.position.x < 7f;
+		while (!win.activeSelf) {
+			right.OnPointerDown(new BaseEventData(EventSystem.current));
+			Assert.True(Engine.RunUntil(() => c.conversationOn || win.activeSelf || near(), 20f));
+			right.OnPointerUp(new BaseEventData(EventSystem.current));
+			if (c.conversationOn) {
+				Assert.True(Engine.RunUntil(() => c.skipButton.activeInHierarchy, 2f));
+				Common.Click(c.skipButton);
+				Assert.True(Engine.RunUntil(() => !c.conversationOn, 3f));
+			}
+			for (int shot = 0; shot < 20 && near(); shot++) {
+				Common.Click(GameObject.Find("Button_FireShoot"));
+				Engine.Run(0.35f);
+			}
+		}
+	}
+
+	[Fact]
+	public void KongJuniorAndTheMudMonsterStandBeforeTheDoorAndKillingThemOnTheWayMeetsEveryTarget()
+	{
+		foreach ((string scene, string form, string monster) in new[] {
+			("Scene_Stage1_Level4", "Button_FireMode", "KongJunior"), ("Scene_Stage3_Level3", "Button_WaterMode", "MudMonster") }) {
+			Play(scene);
+			WalkToTheDoorPast(form, GameObject.Find(monster));
+			Engine.Run(2f);
+			Assert.Equal("3 / 3", GameObject.Find("Text_FinalFragments").GetComponent<Text>().text);
+			Assert.Equal("1 / 1", GameObject.Find("Text_FinalMonsters").GetComponent<Text>().text);
+			Assert.Equal(3, PlayerPrefs.GetInt(scene + "TotalStars"));
+		}
 	}
 
 	[Fact]
@@ -363,16 +407,16 @@ public class MonsterTests : Harness
 	{
 		Play("Scene_Stage3_Level3");
 		GameObject m = GameObject.Find("MudMonster");
-		PlayerTo(36f);
+		PlayerTo(LevelScene.mudX - 6f);
 		Engine.Run(1f);
-		Assert.Equal(42f, m.transform.position.x, 2);
+		Assert.Equal(LevelScene.mudX, m.transform.position.x, 2);
 		Assert.False(Shoot(m, "WaterProjectileBig"));
 		Converse();
 		Assert.True(In(m, "stone_walk"));
 		Assert.True(Engine.RunUntil(() => Health == 2, 6f));
 		PlayerTo(60f);
 		Assert.True(Engine.RunUntil(() => In(m, "Rock_Idle"), 12f));
-		Assert.InRange(m.transform.position.x, 41f, 43f);
+		Assert.InRange(m.transform.position.x, LevelScene.mudX - 1f, LevelScene.mudX + 1f);
 		Assert.True(Shoot(m, "WaterProjectileBig"));
 		Assert.Equal(1, Sounds(m, "Melt"));
 		Assert.True(In(m, "melted_walk"));

@@ -10,6 +10,7 @@ public class StartTests : Harness
 
 		Assert.Equal("Scene_MainMenu", Scene);
 		Assert.Equal(1, PlayerPrefs.GetInt("Scene_Stage1_Level2Unlocked"));
-		Assert.InRange(PlayerPrefs.GetInt("Scene_Stage1_Level1TotalStars"), 1, 3);
+		// Time, the three fragments on the walk and no monsters: three stars
+		Assert.Equal(3, PlayerPrefs.GetInt("Scene_Stage1_Level1TotalStars"));
 	}
 }
