@@ -42,9 +42,9 @@ public class Script_CheckInternet : MonoBehaviour {
                         //We are limiting the array to 80 so we don't have
                         //to parse the entire html document
                         char[] cs = new char[80];
-                        // Characters not filled by Read stay as '\0' in the array and are still
+                        // Characters not filled by ReadBlock stay as '\0' in the array and are still
                         // appended.
-                        reader.Read(cs, 0, cs.Length);
+                        reader.ReadBlock(cs, 0, cs.Length);
                         foreach (char ch in cs)
                         {
                             html += ch;

@@ -1182,6 +1182,11 @@ public class Script_Conversation : MonoBehaviour {
 	public void skipConversation(){
 		skippedConversation = true;
 		StopAllCoroutines ();
+		// The fire tutorial shows the power-up finger again once it has affected other codes, so a
+		// skip from there hides it.
+		if (SceneManager.GetActiveScene ().name == "Scene_Stage1_Level1" && currentConversation == 5) {
+			tutorialFingerPowerUp.SetActive (false);
+		}
 		if (SceneManager.GetActiveScene ().name == "Scene_Stage1_Level1" && currentConversation == 4 && hasAffectedOtherCodes == false) {
 			stopAllMovements = true;
 			playerController.togglePowerUps();

@@ -9,8 +9,7 @@ public class Script_FireMovingPlatform : MonoBehaviour
 {
     private Vector3 beginningPosition;
     /// <summary>
-    /// movePlatform compares this against world position, while the start point is saved as a local
-    /// position.
+    /// A world position, as is the saved start point.
     /// </summary>
     public Vector3 targetPosition;
 	public ParticleSystem fire;
@@ -24,7 +23,7 @@ public class Script_FireMovingPlatform : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		beginningPosition = transform.localPosition;
+		beginningPosition = transform.position;
 		platformActivated = false;
 		reversePlatformActivated = false;
 
@@ -63,8 +62,7 @@ public class Script_FireMovingPlatform : MonoBehaviour
 	private void reversePlatform ()
 	{
 		if (transform.position != beginningPosition) {
-			// Return ends only on an exact match with beginningPosition, which is a local value
-			// compared with world position.
+			// Return ends only on an exact match with beginningPosition.
 			transform.position = Vector3.MoveTowards (transform.position, beginningPosition, moveSpeed * Time.deltaTime);
 		} else {
 			reversePlatformActivated = false;

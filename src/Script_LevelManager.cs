@@ -418,7 +418,7 @@ public class Script_LevelManager : MonoBehaviour {
 
     private void removeFaderListener() {
         //remove listener
-        if (!conversationManager.startWithConversation)
+        if (conversationManager == null || !conversationManager.startWithConversation)
             fader.GetComponent<TweenAlpha>().RemoveOnFinished(new EventDelegate(fadeInIntro));
         else
             fader.GetComponent<TweenAlpha>().RemoveOnFinished(new EventDelegate(conversationManager.startConversation));

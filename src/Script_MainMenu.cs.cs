@@ -115,7 +115,7 @@ public class Script_MainMenu : MonoBehaviour
 		// Stage 2 needs 10 accumulated stars. If the player has 10, the stage and its level 1 open
 		// at once; with fewer, the stage is only marked 1 so the book offers an unlock. These
 		// thresholds must match starsNeeded in onBookClicked.
-		if (PlayerPrefs.GetInt("Scene_Stage1Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage2Unlocked",0) == 0)
+		if (PlayerPrefs.GetInt("Scene_Stage1Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage2Unlocked",0) != 2)
 		{
 			if(PlayerPrefs.GetInt("AccumulatedStars", 0) >= 10)
 			{
@@ -127,7 +127,7 @@ public class Script_MainMenu : MonoBehaviour
 				PlayerPrefs.SetInt("Scene_Stage2Unlocked", 1);
 			}
 		}
-		else if (PlayerPrefs.GetInt("Scene_Stage2Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage3Unlocked", 0) == 0)
+		else if (PlayerPrefs.GetInt("Scene_Stage2Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage3Unlocked", 0) != 2)
 		{
 			if(PlayerPrefs.GetInt("AccumulatedStars", 0) >= 25)
 			{
@@ -139,7 +139,7 @@ public class Script_MainMenu : MonoBehaviour
 				PlayerPrefs.SetInt("Scene_Stage3Unlocked", 1);
 			}
 		}
-		else if (PlayerPrefs.GetInt("Scene_Stage3Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage4Unlocked", 0) == 0)
+		else if (PlayerPrefs.GetInt("Scene_Stage3Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage4Unlocked", 0) != 2)
 		{
 			if(PlayerPrefs.GetInt("AccumulatedStars", 0) >= 40)
 			{
@@ -151,7 +151,7 @@ public class Script_MainMenu : MonoBehaviour
 				PlayerPrefs.SetInt("Scene_Stage4Unlocked", 1);
 			}
 		}
-		else if (PlayerPrefs.GetInt("Scene_Stage4Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage5Unlocked", 0) == 0)
+		else if (PlayerPrefs.GetInt("Scene_Stage4Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage5Unlocked", 0) != 2)
 		{
 			if(PlayerPrefs.GetInt("AccumulatedStars", 0) >= 65)
 			{
@@ -163,7 +163,7 @@ public class Script_MainMenu : MonoBehaviour
 				PlayerPrefs.SetInt("Scene_Stage5Unlocked", 1);
 			}
 		}
-		else if (PlayerPrefs.GetInt("Scene_Stage5Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage6Unlocked", 0) == 0)
+		else if (PlayerPrefs.GetInt("Scene_Stage5Completed", 0) == 1 && PlayerPrefs.GetInt("Scene_Stage6Unlocked", 0) != 2)
 		{
 			if(PlayerPrefs.GetInt("AccumulatedStars", 0) >= 80)
 			{

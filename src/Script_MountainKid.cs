@@ -204,7 +204,8 @@ public class Script_MountainKid : MonoBehaviour
     {
         waitTime = 6000;
         skeleton.state.SetAnimation(0, "run", true);
-        if (transform.position.x < player.transform.position.x)
+        // Charges the way it faced when the charge was decided, so never off the edge it stands at.
+        if (transform.localScale.x < 0)
         {
             moveVelocity = moveSpeed;
             transform.localScale = new Vector3(-1, 1, 1);

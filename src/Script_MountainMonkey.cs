@@ -17,6 +17,7 @@ public class Script_MountainMonkey : MonoBehaviour
     private bool playDyingAnimation;
     private bool playDamagedAnimation;
     private bool playAttackingAnimation;
+    private bool damagerUsed;
     [SerializeField]
     private BoxCollider2D damagerBoxCollider;
     private GameObject player;
@@ -99,12 +100,13 @@ public class Script_MountainMonkey : MonoBehaviour
                 // The damage collider turns on only halfway through the attack clip. The enabled
                 // check keeps the coroutine from starting again on every frame.
                 if (animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.5 &&
-                    !animator.IsInTransition(0) && !damagerBoxCollider.enabled)
+                    !animator.IsInTransition(0) && !damagerBoxCollider.enabled && !damagerUsed)
                 {
                     // removeDamager turns the collider off 0.1 s later, so a swing can hurt only
                     // during that window.
                     StartCoroutine("removeDamager");
                     damagerBoxCollider.enabled = true;
+                    damagerUsed = true;
                 }
                 // Clearing the flag at 90% lets walking or the next attack resume before the clip
                 // fully ends.
@@ -207,6 +209,7 @@ public class Script_MountainMonkey : MonoBehaviour
                     audio.PlayOneShot(attack, 0.6f);
                     animator.SetTrigger("Attack");
                     playAttackingAnimation = true;
+                    damagerUsed = false;
                     // nextShot starts at 0, so the first attack can fire as soon as the player is
                     // close.
                     nextShot = Time.time + firingRate;

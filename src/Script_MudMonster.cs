@@ -152,7 +152,7 @@ public class Script_MudMonster : MonoBehaviour {
         // The attacking flag flips on each transition, so WalkToPlayer and the walk back each
         // start once per entry or exit of the player.
         if (Mathf.Abs(transform.position.x - player.transform.position.x) < 11.0f &&
-            Mathf.Abs(transform.position.y - player.transform.position.y) < 4.0f && !attacking && activated)
+            Mathf.Abs(transform.position.y - player.transform.position.y) < 4.0f && !attacking && activated && healthPoint > 0)
         {
             nextState = MudMonsterState.WalkToPlayer;
             // Reset current following state.
@@ -161,7 +161,7 @@ public class Script_MudMonster : MonoBehaviour {
             attacking = true;
             isWalking = true;
         }
-        else if (Mathf.Abs(transform.position.x - player.transform.position.x) > 11.0f && attacking && activated || Mathf.Abs(transform.position.y - player.transform.position.y) > 4.0f && attacking && activated)
+        else if ((Mathf.Abs(transform.position.x - player.transform.position.x) > 11.0f && attacking && activated || Mathf.Abs(transform.position.y - player.transform.position.y) > 4.0f && attacking && activated) && healthPoint > 0)
         {
             nextState = MudMonsterState.WalkBackToStartingPoint;
             // Reset current following state.
@@ -274,7 +274,14 @@ public class Script_MudMonster : MonoBehaviour {
             if (healthPoint <= 5 && !hasMelted)
             {
                 audio.PlayOneShot(melted, 0.5f);
-                setWalkingAnimation();
+                if (currentState == MudMonsterState.Idle)
+                {
+                    skeleton.state.SetAnimation(0, "melted_idle", true);
+                }
+                else
+                {
+                    setWalkingAnimation();
+                }
                 hasMelted = true;
             }
             else if (healthPoint <= 0)

@@ -259,9 +259,8 @@ public class Script_PlayerController : MonoBehaviour
 	// Jump button
 	public void jumpButtonPressed ()
 	{
-		// conversationManager is assigned only when a "Conversation" object exists, so without one
-		// this line throws.
-		if (levelManager.gameStart && !attackingAnimation && !transformingAnimation && !attackedAnimation && !aimingAnimation && !conversationManager.stopAllMovements) {
+		// conversationManager is assigned only when a "Conversation" object exists.
+		if (levelManager.gameStart && !attackingAnimation && !transformingAnimation && !attackedAnimation && !aimingAnimation && (conversationManager == null || !conversationManager.stopAllMovements)) {
 			jumpPressed = true;
 		}
 	}
@@ -270,7 +269,7 @@ public class Script_PlayerController : MonoBehaviour
 	public void leftButtonPressed ()
 	{
 		directionPressed = "Left";
-		if (levelManager.gameStart && !attackingAnimation && !transformingAnimation && !aimingAnimation && !attackedAnimation && !conversationManager.stopAllMovements) {
+		if (levelManager.gameStart && !attackingAnimation && !transformingAnimation && !aimingAnimation && !attackedAnimation && (conversationManager == null || !conversationManager.stopAllMovements)) {
 			moveVelocity = -moveSpeed;
 			animator.SetBool ("Moving", true); 
 			transform.localScale = new Vector3 (-1f, 1f, 1f);
@@ -281,7 +280,7 @@ public class Script_PlayerController : MonoBehaviour
 	public void rightButtonPressed ()
 	{
 		directionPressed = "Right";
-		if (levelManager.gameStart && !attackingAnimation && !transformingAnimation && !aimingAnimation && !attackedAnimation && !conversationManager.stopAllMovements) {
+		if (levelManager.gameStart && !attackingAnimation && !transformingAnimation && !aimingAnimation && !attackedAnimation && (conversationManager == null || !conversationManager.stopAllMovements)) {
 			moveVelocity = moveSpeed;
 			animator.SetBool ("Moving", true); 
 			transform.localScale = new Vector3 (1f, 1f, 1f);
@@ -616,13 +615,14 @@ public class Script_PlayerController : MonoBehaviour
 	// Revert to normal mode
 	public void revertToNormalMode ()
 	{
-		// Wind form is not deactivated here.
 		animator.SetBool ("TransformRevert", false);
 
 		if (currentMode == "fireMode") {
 			fireMode.SetActive (false);
 		} else if (currentMode == "waterMode") {
 			waterMode.SetActive (false);
+		} else if (currentMode == "windMode") {
+			windMode.SetActive (false);
 		}
 
 		attackingAnimation = false;

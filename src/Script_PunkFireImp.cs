@@ -16,6 +16,7 @@ public class Script_PunkFireImp : MonoBehaviour
     private bool playDyingAnimation;
     private bool playDamagedAnimation;
     private bool playAttackingAnimation;
+    private bool damagerUsed;
 
     [SerializeField]
     private BoxCollider2D damagerBoxCollider;
@@ -105,14 +106,15 @@ public class Script_PunkFireImp : MonoBehaviour
         {
             if (animator.GetCurrentAnimatorStateInfo(0).IsName("attack"))
             {
-                // The damage collider is switched on once, at 40% of the attack animation; the
-                // enabled check stops it from re-arming on later frames of the same swing.
-                if (animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.4f && !animator.IsInTransition(0) && !damagerBoxCollider.enabled)
+                // The damage collider is switched on once, at 40% of the attack animation; damagerUsed
+                // stops it from re-arming on later frames of the same swing.
+                if (animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.4f && !animator.IsInTransition(0) && !damagerBoxCollider.enabled && !damagerUsed)
                 {
                     // The collider stays on for only 0.1 seconds, so one swing deals damage in a
                     // short window.
                     StartCoroutine("removeDamager");
                     damagerBoxCollider.enabled = true;
+                    damagerUsed = true;
                 }
 
                 // Walking and a new attack wait until this flag clears at 90% of the animation.
@@ -198,6 +200,7 @@ public class Script_PunkFireImp : MonoBehaviour
                         audio.PlayOneShot(attack, 0.6f);
                         animator.SetTrigger("Attack");
                         playAttackingAnimation = true;
+                        damagerUsed = false;
                         nextShot = Time.time + firingRate;
                     }
                 }

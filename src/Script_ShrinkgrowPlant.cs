@@ -86,12 +86,14 @@ public class Script_ShrinkgrowPlant : MonoBehaviour {
 			oneWayTriggerYPosition = 2.53f;
 		}
 
-		// The loop ends before t reaches 1, so the final values stop just short of the target.
+		// The loop ends before t reaches 1, so the final values are set after it.
 		while(elapsedTime < duration) {
 			plantPlatform.offset = Vector2.Lerp (startingOffset, targetOffset, (elapsedTime / duration));
 			plantPlatformOneWayTrigger.transform.localPosition = Vector3.Lerp(oneWayTriggerStartingPosition, new Vector3(plantPlatformOneWayTrigger.transform.localPosition.x, oneWayTriggerYPosition, plantPlatformOneWayTrigger.transform.localPosition.z), (elapsedTime / duration));
 			elapsedTime += Time.deltaTime;
 			yield return null;
 		}
+		plantPlatform.offset = targetOffset;
+		plantPlatformOneWayTrigger.transform.localPosition = new Vector3(plantPlatformOneWayTrigger.transform.localPosition.x, oneWayTriggerYPosition, plantPlatformOneWayTrigger.transform.localPosition.z);
 	}
 }

@@ -56,7 +56,7 @@ public class Script_Splash : MonoBehaviour {
 		fundedText.PlayReverse();
 
 		//Wait for the fading animation to complete
-		yield return new WaitForSeconds(gamesLogo.duration);
+		yield return new WaitForSeconds(mscLogo.duration);
 
 		//Move to next scene in build setting
 		SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);

@@ -158,6 +158,8 @@ public class LevelObjectTests : Harness
 	{
 		Level(1, 3);
 		var pf = Platform<Script_FireMovingPlatform, Script_FireMovingPlatformTrigger>(out var top);
+		// Under a parent away from the origin; the platform stays at x 3, y -1
+		pf.transform.SetParent(Obj("Holder", 2f, 1f).transform, true);
 		pf.targetPosition = V(9f, -1f);
 		pf.moveSpeed = 2f;
 		pf.fire = Fx(top);

@@ -138,6 +138,24 @@ public class LevelPlayTests : Harness
 	}
 
 	[Fact]
+	public void InALevelWithoutAConversationTheButtonsMoveAndJumpAndTheMenuButtonLeaves()
+	{
+		SceneManager.LoadScene(Level2);
+		Find("Conversation").SetActive(false);
+		Until(() => Level.gameStart, 8f);
+		Down("Button_Right");
+		Engine.Run(1f);
+		Assert.InRange(X, 4.5f, 5.5f);
+		Down("Button_Jump");
+		Until(() => Y > 1f, 1f);
+		Up("Button_Right");
+
+		Common.Click(Find("Button_Pause"));
+		Tap("Button_PauseMenu");
+		Until(() => Scene == "Scene_MainMenu", 2f);
+	}
+
+	[Fact]
 	public void NothingMovesBeforeGoOrWhileTransformingAndAHeldDirectionGoesOnAfter()
 	{
 		SceneManager.LoadScene(Level2);

@@ -138,6 +138,12 @@ public class MenuTests : Harness
 				Assert.Equal(!open, BookLocked(stage));
 				if (stage < 6)
 					Assert.Equal(0, PlayerPrefs.GetInt("Scene_Stage" + (stage + 1) + "Unlocked"));
+				if (!open) {
+					// A later entry with the stars opens it
+					PlayerPrefs.SetInt("AccumulatedStars", stars + 1);
+					Menu();
+					Assert.Equal(2, PlayerPrefs.GetInt("Scene_Stage" + stage + "Unlocked"));
+				}
 			}
 		}
 	}

@@ -282,6 +282,8 @@ public class MonsterTests : Harness
 		Assert.InRange(on, minSwing, maxSwing);
 		Assert.Equal(1, Sounds(m, "Attack"));
 		Engine.Run(0.3f);
+		// The damager is live once per swing
+		Assert.False(damager.enabled);
 		PlayerTo(edge - 0.1f);
 		Engine.Run(0.9f);
 		Assert.Equal(1, Sounds(m, "Attack"));
@@ -396,6 +398,10 @@ public class MonsterTests : Harness
 		PlayerTo(8f);
 		Assert.True(In(m, "ready to attack"));
 		Assert.Equal(-1f, m.transform.localScale.x);
+		// Passing it to the edge's side during the wind-up does not turn the charge off the edge
+		PlayerTo(0f);
+		Assert.True(Engine.RunUntil(() => In(m, "run"), 2f));
+		PlayerTo(8f);
 		Assert.True(Engine.RunUntil(() => Health == 2, 3f));
 		Assert.True(Engine.RunUntil(() => In(m, "attack"), 1f));
 		PlayerTo(-10f);
@@ -419,7 +425,7 @@ public class MonsterTests : Harness
 		Assert.InRange(m.transform.position.x, LevelScene.mudX - 1f, LevelScene.mudX + 1f);
 		Assert.True(Shoot(m, "WaterProjectileBig"));
 		Assert.Equal(1, Sounds(m, "Melt"));
-		Assert.True(In(m, "melted_walk"));
+		Assert.True(In(m, "melted_idle"));
 		Kill(m, 5, "died");
 	}
 
@@ -436,6 +442,12 @@ public class MonsterTests : Harness
 		Assert.True(Shoot(m, "WaterProjectile"));
 		Assert.Equal(1, level.monstersKilled);
 		Assert.True(In(m, "died"));
+		// The player coming into its range while it dies neither wakes nor moves it
+		float x = m.transform.position.x;
+		PlayerTo(LevelScene.mudX - 5f);
+		Engine.Run(0.3f);
+		Assert.True(In(m, "died"));
+		Assert.Equal(x, m.transform.position.x, 2);
 	}
 
 	[Fact]

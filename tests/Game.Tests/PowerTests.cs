@@ -348,6 +348,12 @@ public class PowerTests : Harness
 		Assert.True(Engine.RunUntil(() => p.grounded, 2f));
 		Engine.Run(0.1f);
 		Assert.False(p.animator.GetBool("Float"));
+
+		// A throw in wind form ends with the normal form alone
+		p.triggerNormalModeRevert(0f);
+		Engine.Run(1.6f);
+		Assert.True(p.normalMode.activeSelf && !p.windMode.activeSelf);
+		Assert.Same(p.normalMode.GetComponent<Animator>(), p.animator);
 	}
 
 	[Fact]
