@@ -184,27 +184,27 @@ public class Script_CikguNoodle : MonoBehaviour {
 	}
 	
 	IEnumerator shootBullet (int shootDirection) {
-		//to make sure that the animation phase complete before he's throwing the leaf bullet
+		//to make sure that the animation phase complete before he's throwing the fire bullet
 		audio.PlayOneShot (rangedAttackSound, 0.8f);
 		// Waits 40% of the Attack animation so the fireball appears partway through the throw.
 		yield return new WaitForSeconds(animator.skeleton.data.FindAnimation ("Attack").duration * 0.4f);
 		audio.PlayOneShot (fireAttack, 0.7f);
-		GameObject tempLeafBullet = Instantiate(Resources.Load("Prefabs/Monsters/DarkForest/FireBullet")) as GameObject;
+		GameObject tempFireBullet = Instantiate(Resources.Load("Prefabs/Monsters/DarkForest/FireBullet")) as GameObject;
 		// Direction 1 spawns the fireball 2 units to his left, and any other value 2 units to his
 		// right.
 		if (shootDirection == 1) {
-			tempLeafBullet.transform.position = new Vector3 (transform.position.x - 2f, transform.position.y - 0.5f, transform.position.z);
+			tempFireBullet.transform.position = new Vector3 (transform.position.x - 2f, transform.position.y - 0.5f, transform.position.z);
 		} else {
-			tempLeafBullet.transform.position = new Vector3 (transform.position.x + 2f, transform.position.y - 0.5f, transform.position.z);
+			tempFireBullet.transform.position = new Vector3 (transform.position.x + 2f, transform.position.y - 0.5f, transform.position.z);
 		}
-		tempLeafBullet.transform.localScale = new Vector3 (-1, 1, 1);
-		tempLeafBullet.transform.Find ("Fireball").transform.localScale = new Vector3 (-2, 2, 1);
+		tempFireBullet.transform.localScale = new Vector3 (-1, 1, 1);
+		tempFireBullet.transform.Find ("Fireball").transform.localScale = new Vector3 (-2, 2, 1);
 		
 		//if he's facing left adjust the fireball angle, so it will be fired to the left
 		if(transform.localScale.x == 1) {
-			tempLeafBullet.transform.eulerAngles = new Vector3 (tempLeafBullet.transform.eulerAngles.x, tempLeafBullet.transform.eulerAngles.y, 180);
+			tempFireBullet.transform.eulerAngles = new Vector3 (tempFireBullet.transform.eulerAngles.x, tempFireBullet.transform.eulerAngles.y, 180);
 		} else {
-			tempLeafBullet.transform.eulerAngles = new Vector3 (tempLeafBullet.transform.eulerAngles.x, tempLeafBullet.transform.eulerAngles.y, 0);
+			tempFireBullet.transform.eulerAngles = new Vector3 (tempFireBullet.transform.eulerAngles.x, tempFireBullet.transform.eulerAngles.y, 0);
 		}
 	}
 	
@@ -215,14 +215,14 @@ public class Script_CikguNoodle : MonoBehaviour {
 	IEnumerator dashAttack () {
 		
 		//in angry mode he dashes more times
-		int tempAmount = 0;
+		int dashAmount = 0;
 		if (healthPoint > 2) {
-			tempAmount = 3;
+			dashAmount = 3;
 		} else {
-			tempAmount = 6;
+			dashAmount = 6;
 		}
 		
-		for (int i = 0; i < tempAmount; i++) {
+		for (int i = 0; i < dashAmount; i++) {
 			// At PointB, or with the player to the right, he dashes to PointC. Otherwise he dashes
 			// to PointB.
 			if ((transform.position.x == GameObject.Find ("PointB").transform.position.x) || (transform.position.x < playerObject.transform.position.x)) {
@@ -311,7 +311,7 @@ public class Script_CikguNoodle : MonoBehaviour {
 		// damagedHandler runs only while health remains, so a fragment drops on each non-final bar
 		// lost.
 		if (healthPoint > 0) {
-			tempFragment = (GameObject)Instantiate (fragment, new Vector3 (transform.position.x, transform.position.y - 0.5f, transform.position.z), fragment.transform.rotation);
+			tempFragment = Instantiate (fragment, new Vector3 (transform.position.x, transform.position.y - 0.5f, transform.position.z), fragment.transform.rotation);
 		}
 		
 		//if the boss still have health point

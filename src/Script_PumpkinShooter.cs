@@ -151,18 +151,18 @@ public class Script_PumpkinShooter : MonoBehaviour
         // wait for the attack animation before firing
         yield return new WaitForSeconds(0.5f);
 
-        GameObject tempLeafBullet = Instantiate(Resources.Load("Prefabs/Monsters/DarkForest/FireBullet")) as GameObject;
+        GameObject tempFireBullet = Instantiate(Resources.Load("Prefabs/Monsters/DarkForest/FireBullet")) as GameObject;
 
-        tempLeafBullet.transform.position = this.transform.position;
+        tempFireBullet.transform.position = this.transform.position;
 
-        tempLeafBullet.transform.localScale = new Vector3(-1, 1, 1);
+        tempFireBullet.transform.localScale = new Vector3(-1, 1, 1);
         if (transform.localScale.x == 1)
         {
-            tempLeafBullet.transform.eulerAngles = new Vector3(tempLeafBullet.transform.eulerAngles.x, tempLeafBullet.transform.eulerAngles.y, 180);
+            tempFireBullet.transform.eulerAngles = new Vector3(tempFireBullet.transform.eulerAngles.x, tempFireBullet.transform.eulerAngles.y, 180);
         }
         else
         {
-            tempLeafBullet.transform.eulerAngles = new Vector3(tempLeafBullet.transform.eulerAngles.x, tempLeafBullet.transform.eulerAngles.y, 0);
+            tempFireBullet.transform.eulerAngles = new Vector3(tempFireBullet.transform.eulerAngles.x, tempFireBullet.transform.eulerAngles.y, 0);
         }
     }
 
