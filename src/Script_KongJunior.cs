@@ -17,7 +17,7 @@ public class Script_KongJunior : MonoBehaviour {
 
     GameObject player;
 
-    float nextShot, firingRate;
+    float nextAttack, attackRate;
 
     int healthPoint;
 
@@ -56,8 +56,8 @@ public class Script_KongJunior : MonoBehaviour {
         player = GameObject.Find("Player");
         healthPoint = 6;
         walkSpeed = 0.8f;
-        nextShot = 0;
-        firingRate = 2f;
+        nextAttack = 0;
+        attackRate = 2f;
 
 
         // On this one scene it stays passive until activated is set from outside; elsewhere it
@@ -197,15 +197,15 @@ public class Script_KongJunior : MonoBehaviour {
                     {
                         animator.SetBool("Walking", false);
 
-                        // Attacks repeat at most every firingRate seconds; nextShot of 0 allows
+                        // Attacks repeat at most every attackRate seconds; nextAttack of 0 allows
                         // the first at once.
-                        if (Time.time > nextShot)
+                        if (Time.time > nextAttack)
                         {
                             audio.PlayOneShot(attack, 0.6f);
                             animator.SetTrigger("Attack");
                             // playAttackingAnimation blocks walking until removeDamager clears it.
                             playAttackingAnimation = true;
-                            nextShot = Time.time + firingRate;
+                            nextAttack = Time.time + attackRate;
                         }
                     }
                 }

@@ -6,7 +6,7 @@ using AnimationState = Spine.AnimationState;
 
 /// <summary>
 /// Melee monster that walks toward the player while inside an 8 by 6 unit box. It attacks at most
-/// once every firingRate seconds, flashes red when hit, and fades out after the burned animation.
+/// once every attackRate seconds, flashes red when hit, and fades out after the burned animation.
 /// </summary>
 public class Script_MountainMonkey : MonoBehaviour
 {
@@ -22,8 +22,8 @@ public class Script_MountainMonkey : MonoBehaviour
     private BoxCollider2D damagerBoxCollider;
     private GameObject player;
 
-    private float nextShot;
-    private float firingRate;
+    private float nextAttack;
+    private float attackRate;
 
     private int healthPoint;
 
@@ -66,8 +66,8 @@ public class Script_MountainMonkey : MonoBehaviour
         healthPoint = 6;
 
         walkSpeed = 1.8f;
-        nextShot = 0f;
-        firingRate = 2f;
+        nextAttack = 0f;
+        attackRate = 2f;
     }
 
     // Update is called once per frame
@@ -203,16 +203,16 @@ public class Script_MountainMonkey : MonoBehaviour
             {
                 animator.SetBool("Walking", false);
                 //if player in range
-                if (Time.time > nextShot)
+                if (Time.time > nextAttack)
                 {
                     
                     audio.PlayOneShot(attack, 0.6f);
                     animator.SetTrigger("Attack");
                     playAttackingAnimation = true;
                     damagerUsed = false;
-                    // nextShot starts at 0, so the first attack can fire as soon as the player is
+                    // nextAttack starts at 0, so the first attack can fire as soon as the player is
                     // close.
-                    nextShot = Time.time + firingRate;
+                    nextAttack = Time.time + attackRate;
                     
                 }
             }

@@ -23,7 +23,7 @@ public class Script_PunkFireImp : MonoBehaviour
 
     private GameObject player;
 
-    private float nextShot;
+    private float nextAttack;
     private int healthPoint;
     private float t;
     private float duration;
@@ -39,7 +39,7 @@ public class Script_PunkFireImp : MonoBehaviour
     /// </summary>
     private bool inRangeSoundPlayed;
 
-    private float firingRate;
+    private float attackRate;
 
     private AudioSource audio;
 
@@ -80,8 +80,8 @@ public class Script_PunkFireImp : MonoBehaviour
 
         walkSpeed = 1f;
 
-        nextShot = 0;
-        firingRate = 2f;
+        nextAttack = 0;
+        attackRate = 2f;
     }
 
     // Update is called once per frame
@@ -195,13 +195,13 @@ public class Script_PunkFireImp : MonoBehaviour
                 {
                     animator.SetBool("Walking", false);
 
-                    if (Time.time > nextShot)
+                    if (Time.time > nextAttack)
                     {
                         audio.PlayOneShot(attack, 0.6f);
                         animator.SetTrigger("Attack");
                         playAttackingAnimation = true;
                         damagerUsed = false;
-                        nextShot = Time.time + firingRate;
+                        nextAttack = Time.time + attackRate;
                     }
                 }
             }
