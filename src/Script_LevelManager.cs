@@ -274,8 +274,8 @@ public class Script_LevelManager : MonoBehaviour {
             // Only the gain over the stored best is added to the running total, so replaying a
             // level never counts the same stars twice. For example, a stored 1 and a new 3 add 2
             // to AccumulatedStars.
-            int acc = PlayerPrefs.GetInt("AccumulatedStars") + (totalStars - PlayerPrefs.GetInt(SceneManager.GetActiveScene().name + "TotalStars"));
-            PlayerPrefs.SetInt("AccumulatedStars", acc);
+            int accumulatedStars = PlayerPrefs.GetInt("AccumulatedStars") + (totalStars - PlayerPrefs.GetInt(SceneManager.GetActiveScene().name + "TotalStars"));
+            PlayerPrefs.SetInt("AccumulatedStars", accumulatedStars);
             PlayerPrefs.SetInt(SceneManager.GetActiveScene().name + "TotalStars", totalStars);
         }
 
@@ -314,9 +314,9 @@ public class Script_LevelManager : MonoBehaviour {
 
         // WinNumber counts wins toward the interstitial ad offer. The win buttons show the ad
         // screen when it reaches 2 and reset it to 0.
-        int x = PlayerPrefs.GetInt("WinNumber");
-        x = x + 1;
-        PlayerPrefs.SetInt("WinNumber", x);
+        int winNumber = PlayerPrefs.GetInt("WinNumber");
+        winNumber = winNumber + 1;
+        PlayerPrefs.SetInt("WinNumber", winNumber);
     }
 
     public void loseGame() {
@@ -481,8 +481,7 @@ public class Script_LevelManager : MonoBehaviour {
         int seconds = (int)(rawTime % 60);
         int minutes = (int)(rawTime / 60);
 
-        string result = string.Format("{0:00}:{1:00}", minutes, seconds);
-        return result;
+        return string.Format("{0:00}:{1:00}", minutes, seconds);
     }
 
     public void changeFragmentPicture() {
@@ -579,10 +578,10 @@ public class Script_LevelManager : MonoBehaviour {
     public void continueYes() {
         // A continue costs one coin. With none, the error panel is shown, and closing it goes
         // through continueNo and ends in a loss.
-        int x = PlayerPrefs.GetInt("coinAmount", 0);
-        if (x >= 1) {
-            x--;
-            PlayerPrefs.SetInt("coinAmount", x);
+        int coinAmount = PlayerPrefs.GetInt("coinAmount", 0);
+        if (coinAmount >= 1) {
+            coinAmount--;
+            PlayerPrefs.SetInt("coinAmount", coinAmount);
 
             // The player is moved back to the starting point, and HP and the timer are reset.
             // playerFell then restores the camera reset and zoom.
