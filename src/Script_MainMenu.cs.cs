@@ -92,7 +92,7 @@ public class Script_MainMenu : MonoBehaviour
 		sfxObject = GameObject.Find("SFXObject").GetComponent<Script_SFX>();
 
 		//Play BGM when User is at the Main Menu Scene
-		if (GameObject.Find("BGMObject").GetComponent<AudioSource>().clip.name.ToString() != "Intro")
+		if (GameObject.Find("BGMObject").GetComponent<AudioSource>().clip.name != "Intro")
 		{
 			bgmObject.startMusic("Intro");
 		}

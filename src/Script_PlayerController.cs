@@ -819,8 +819,8 @@ public class Script_PlayerController : MonoBehaviour
 	IEnumerator showPowerUps (TweenPosition[] tweenPositions)
 	{
 		powerUps.SetActive (true);
-		foreach (TweenPosition tempTweenPositions in tweenPositions) {
-			tempTweenPositions.PlayForward (); 
+		foreach (TweenPosition tempTweenPosition in tweenPositions) {
+			tempTweenPosition.PlayForward (); 
 		}
 		// Wait time comes from the first tween only, so all tweens are assumed to share a
 		// duration, and the list must not be empty.
@@ -835,8 +835,8 @@ public class Script_PlayerController : MonoBehaviour
 	{
 		// Buttons are disabled before sliding out so they cannot be pressed mid-tween.
 		togglePowerUpsButton (0);
-		foreach (TweenPosition tempTweenPositions in tweenPositions) {
-			tempTweenPositions.PlayReverse (); 
+		foreach (TweenPosition tempTweenPosition in tweenPositions) {
+			tempTweenPosition.PlayReverse (); 
 		}
 		yield return new WaitForSeconds (tweenPositions [0].duration);
 		hidePowerUps ();
